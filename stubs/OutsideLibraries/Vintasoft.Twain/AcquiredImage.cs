@@ -20,11 +20,6 @@ namespace Vintasoft.Twain
         public TiffCompression TiffCompression { get; set; }
         public PdfImageCompression PdfImageCompression { get; set; }
 
-        public int Count
-        {
-            get { return images.Count; }
-        }
-
         public AcquiredImage Last
         {
             get { return images.Count > 0 ? images[images.Count - 1] : null; }
