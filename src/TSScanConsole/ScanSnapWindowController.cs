@@ -31,13 +31,13 @@ namespace TSScanConsole
         public static bool Running { get; private set; }
 
         /// <summary>
-        /// Resets both flags before the thread starts, so an earlier run's DialogShown does not
-        /// carry over.
+        /// Resets DialogShown and sets Running before the thread starts, so an earlier run's
+        /// DialogShown does not carry over and a StopListening that comes first is kept.
         /// </summary>
         internal static void StartListening(IntPtr hWnd)
         {
             DialogShown = false;
-            Running = false;
+            Running = true;
             MainWindowHwnd = hWnd;
             WindowThread = new Thread(Start);
             WindowThread.Start();
@@ -48,7 +48,6 @@ namespace TSScanConsole
             try
             {
                 DialogShown = false;
-                Running = true;
                 IntPtr possibleWindow = IntPtr.Zero;
 
                 while (Running)

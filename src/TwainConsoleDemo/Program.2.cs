@@ -27,12 +27,15 @@ namespace TwainConsoleDemo
 
         void TwainRegistryChange_Check(object sender, EventArgs e)
         {
-            // The key is opened writable and closed again after the cancel; its values are not
-            // read.
+            // The key is opened writable and closed again after the cancel, unless the change was
+            // its deletion; its values are not read.
             RegistryKey CancelTransfer = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\QuaroRio\\TSScan\\TwainCancel", true);
             ///Close if registry is changed from outside
             Program.device.CancelTransfer();
-            CancelTransfer.Close();
+            if (CancelTransfer != null)
+            {
+                CancelTransfer.Close();
+            }
         }
     }
 

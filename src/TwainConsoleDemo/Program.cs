@@ -309,7 +309,6 @@ namespace TwainConsoleDemo
                             Vintasoft.Twain.AcquireModalState acquireModalState = Vintasoft.Twain.AcquireModalState.None;
 
                             ///intify adf and duplex
-                            device.ImageAcquiringProgress += new EventHandler<Vintasoft.Twain.ImageAcquiringProgressEventArgs>(_device_ImageAcquiringProgress);
                             // true means no "scan more" question after this pass. It is recomputed
                             // at the start of each pass and forced true by cancel, UI close or
                             // failure.

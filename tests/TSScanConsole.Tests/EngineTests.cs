@@ -145,7 +145,7 @@ namespace TSScanConsole.Tests
         }
 
         [Fact]
-        public void ChangeUnderTwainCancelStopsTheScan()
+        public void ChangeOrDeletionOfTwainCancelStopsTheScan()
         {
             using (ProgramRun run = new ProgramRun())
             {
@@ -154,6 +154,13 @@ namespace TSScanConsole.Tests
                 run.Harness("cancel");
                 Assert.Equal("2", run.Read("ScanStatus.ini", "status", "info"));
                 Assert.True(run.ScannedFiles().Length < 5);
+            }
+            using (ProgramRun run = new ProgramRun())
+            {
+                run.AddScanner("Alpha", "A4", false, false, false, false, false);
+                run.Options("Format=jpg");
+                Assert.Equal(0, run.Harness("cancel", "delete"));
+                Assert.Equal("2", run.Read("ScanStatus.ini", "status", "info"));
             }
         }
 

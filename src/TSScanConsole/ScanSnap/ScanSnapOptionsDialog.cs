@@ -96,9 +96,11 @@ namespace TSScanConsole.ScanSnap
                 int brightness = tbBrightness.Value;
                 int.TryParse(saveIniFile.IniReadValue("Options", "Brightness"), out brightness);
                 tbBrightness.Value = brightness;
-                int compression = tbCompression.Value;
-                int.TryParse(saveIniFile.IniReadValue("Options", "Compression"), out compression);
-                tbCompression.Value = compression;
+                int compression;
+                if (int.TryParse(saveIniFile.IniReadValue("Options", "Compression"), out compression))
+                {
+                    tbCompression.Value = compression;
+                }
                 bool continueScan = cbContinueScan.Value;
                 bool.TryParse(saveIniFile.IniReadValue("Options", "ContinueScan"), out continueScan);
                 cbContinueScan.Value = continueScan;
