@@ -147,20 +147,16 @@ namespace TSScanConsole.Tests
         [Fact]
         public void ChangeOrDeletionOfTwainCancelStopsTheScan()
         {
-            using (ProgramRun run = new ProgramRun())
+            foreach (string change in new[] { "value", "delete" })
             {
-                run.AddScanner("Alpha", "A4", false, false, false, false, false);
-                run.Options("Format=jpg");
-                run.Harness("cancel");
-                Assert.Equal("2", run.Read("ScanStatus.ini", "status", "info"));
-                Assert.True(run.ScannedFiles().Length < 5);
-            }
-            using (ProgramRun run = new ProgramRun())
-            {
-                run.AddScanner("Alpha", "A4", false, false, false, false, false);
-                run.Options("Format=jpg");
-                Assert.Equal(0, run.Harness("cancel", "delete"));
-                Assert.Equal("2", run.Read("ScanStatus.ini", "status", "info"));
+                using (ProgramRun run = new ProgramRun())
+                {
+                    run.AddScanner("Alpha", "A4", false, false, false, false, false);
+                    run.Options("Format=jpg");
+                    Assert.Equal(0, run.Harness("cancel", change));
+                    Assert.Equal("2", run.Read("ScanStatus.ini", "status", "info"));
+                    Assert.True(run.ScannedFiles().Length < 5);
+                }
             }
         }
 

@@ -12,8 +12,8 @@ namespace TSScanConsole.Tests
     /// <summary>
     /// Entry point of the test assembly when ProgramRun.Harness starts it in a child process: runs
     /// Program.Main in-process (Mono's registry is per process, and dialogs need someone to click).
-    /// "cancel [delete]": a scan that the TwainCancel key cancels after its first page starts (a value
-    /// set, or with delete the key, holding a value from the start, deleted);
+    /// "cancel value|delete": a scan that the TwainCancel key cancels after its first page starts (a
+    /// value set, or the key, holding a value from the start, deleted);
     /// "click TEXT [CHECKED] ARGS…": Main(ARGS) with the button TEXT of the first dialog clicked
     /// (its checkbox set to CHECKED first). Anything else goes to Main as it is.
     /// </summary>
@@ -24,10 +24,11 @@ namespace TSScanConsole.Tests
         {
             if (args[0] == "cancel")
             {
-                bool delete = args.Length > 1 && args[1] == "delete";
+                const string cancelKey = "Software\\QuaroRio\\TSScan\\TwainCancel";
+                bool delete = args[1] == "delete";
                 if (delete)
                 {
-                    Registry.CurrentUser.CreateSubKey("Software\\QuaroRio\\TSScan\\TwainCancel").SetValue("Cancel", "0");
+                    Registry.CurrentUser.CreateSubKey(cancelKey).SetValue("Cancel", "0");
                 }
                 Thread watcher = new Thread(() =>
                 {
@@ -43,11 +44,11 @@ namespace TSScanConsole.Tests
                             sent = true;
                             if (delete)
                             {
-                                Registry.CurrentUser.DeleteSubKeyTree("Software\\QuaroRio\\TSScan\\TwainCancel");
+                                Registry.CurrentUser.DeleteSubKeyTree(cancelKey);
                             }
                             else
                             {
-                                Registry.CurrentUser.OpenSubKey("Software\\QuaroRio\\TSScan\\TwainCancel", true).SetValue("Cancel", "1");
+                                Registry.CurrentUser.OpenSubKey(cancelKey, true).SetValue("Cancel", "1");
                             }
                             Thread.Sleep(1500);
                         }
