@@ -1,10 +1,5 @@
 using System;
-using Vintasoft.Twain;
-using System.Windows.Forms;
-using Ini;
 using Microsoft.Win32;
-using TSScanConsole;
-using TWLogging;
 
 
 namespace TwainConsoleDemo
@@ -36,39 +31,6 @@ namespace TwainConsoleDemo
             {
                 CancelTransfer.Close();
             }
-        }
-    }
-
-    /// <summary>
-    /// Writes the supported page sizes of Program.device to caps.ini under
-    /// CAPS/ICAP_SUPPORTEDSIZES.
-    /// </summary>
-    class SaveCaps
-    {
-        ///Save caps in external file
-        public static void SaveCapsInFile()
-        {
-            IniFile ScannerSelectIni = new IniFile(Functions.profilelocation("") + "caps.ini");
-
-            //Make a string with all Pagesizes from a scanner
-            string pagesizestring = string.Empty;
-
-            // Every size ends with ';', and the current one gets ":True", for example
-            // "<current>:True;<other>;".
-            foreach (Vintasoft.Twain.PageSize ps in Program.device.GetSupportedPageSizes())
-            {
-                if (Program.device.PageSize == ps)
-                {
-                    pagesizestring = pagesizestring + ps.ToString() + ":True" + ";";
-                }
-                else
-                {
-                    pagesizestring = pagesizestring + ps.ToString() + ";";
-                }
-            }
-
-            //Save them to ini
-            ScannerSelectIni.IniWriteValue("CAPS", "ICAP_SUPPORTEDSIZES", pagesizestring);
         }
     }
 }
