@@ -179,7 +179,7 @@ namespace TwainConsoleDemo
                 else
                 {
                     // Constructing EasyTwain is the whole of this branch; no reference is kept.
-                    EasyTwain twain = new EasyTwain();
+                    new EasyTwain();
                 }
 
                 TWLog.Instance.Debug("Finished using engine 2.5", LogLevel.INFO, true);
@@ -312,7 +312,7 @@ namespace TwainConsoleDemo
                             // true means no "scan more" question after this pass. It is recomputed
                             // at the start of each pass and forced true by cancel, UI close or
                             // failure.
-                            bool ScanFinish2 = true;
+                            bool ScanFinished = true;
                             TWLog.Instance.Debug("Step 1", LogLevel.INFO, true);
                             do
                             {
@@ -320,15 +320,15 @@ namespace TwainConsoleDemo
                                 // DSAsk; with the UI it follows Ask.
                                 if (options.Datasourcenoui)
                                 {
-                                    ScanFinish2 = !options.DSAsk;
+                                    ScanFinished = !options.DSAsk;
                                 }
                                 else
                                 {
                                     // Get UI options
-                                    ScanFinish2 = !options.Ask;
+                                    ScanFinished = !options.Ask;
 
                                     //if selected ui open first time so reinit settings.
-                                    if (ScanFinish2 == false)
+                                    if (ScanFinished == false)
                                     {
                                         // On a repeat pass the device may already be closed, so it
                                         // is reopened and InitSettings applied again before
@@ -511,7 +511,7 @@ namespace TwainConsoleDemo
 
                                             TWLog.Instance.Debug("Scan using 2.0, message: AcquireModalState.ScanCanceled", LogLevel.INFO, true);
 
-                                            ScanFinish2 = true;
+                                            ScanFinished = true;
                                             CloseDeviceAndDeviceManager(deviceManager, device);
                                             StatusIni.IniWriteValue("status", "info", "2");
                                             StatusIni.IniWriteValue("status", "copies", copies.ToString());
@@ -524,7 +524,7 @@ namespace TwainConsoleDemo
                                             // The status is read before closing, so a completed
                                             // scan (1) is not overwritten with 2 when the UI
                                             // closes afterwards.
-                                            ScanFinish2 = true;
+                                            ScanFinished = true;
 
                                             //Option to detect if user cancel ui
                                             String InfoStatus = StatusIni.IniReadValue("status", "info");
@@ -542,7 +542,7 @@ namespace TwainConsoleDemo
 
                                             TWLog.Instance.Debug("Scan using 2.0, message: AcquireModalState.ScanFailed", LogLevel.INFO, true);
 
-                                            ScanFinish2 = true;
+                                            ScanFinished = true;
                                             CloseDeviceAndDeviceManager(deviceManager, device);
                                             //Write status
                                             StatusIni.IniWriteValue("status", "info", "3");
@@ -556,7 +556,7 @@ namespace TwainConsoleDemo
                                 TWLog.Instance.Debug("Step 2 completed", LogLevel.INFO, true);
 
                                 ///Question if wanted to scan more
-                                if (!ScanFinish2)
+                                if (!ScanFinished)
                                 {
                                     // Shown only when Ask or DSAsk allows more pages and the pass
                                     // did not cancel, fail or close its UI. Answering No ends the
@@ -564,20 +564,20 @@ namespace TwainConsoleDemo
                                     if (TSScan_Server.TopMostMessageBox.Show("Would you like to scan more pages?", "TSScan Question",
                                         MessageBoxButtons.YesNo) == DialogResult.No)
                                     {
-                                        ScanFinish2 = true;
+                                        ScanFinished = true;
                                     }
                                 }
 
                                 // The device and manager are closed once, when no further pass
                                 // follows.
-                                if (ScanFinish2)
+                                if (ScanFinished)
                                 {
                                     ///Exit
                                     CloseDeviceAndDeviceManager(deviceManager, device);
                                 }
                             /// loop for scan more
                             }
-                            while (!ScanFinish2);
+                            while (!ScanFinished);
 
                             TWLog.Instance.Debug("Step 1 completed", LogLevel.INFO, true);
                         }
@@ -687,9 +687,7 @@ namespace TwainConsoleDemo
 
                         // Format: the current page size first, then every other supported size,
                         // each followed by '!', for example "<current>!<other>!<other>!".
-                        string pagesizestring = "";
-
-                        pagesizestring = device.PageSize.ToString() + "!";
+                        string pagesizestring = device.PageSize.ToString() + "!";
 
                         //Get All supported PageSizes
                         foreach (Vintasoft.Twain.PageSize ps in device.GetSupportedPageSizes())
@@ -777,10 +775,10 @@ namespace TwainConsoleDemo
                 {
                     // The external engine runs in its own AppDomain so its assemblies can be
                     // unloaded after its entry point returns. Any failure shows Error 204.
-                    AppDomain d_alpha = AppDomain.CreateDomain("TSScanEngine3");
-                    int resultFromTSScan3 = d_alpha.ExecuteAssembly(AssemblyDirectory + "\\engine\\3\\TSScanEngine.dll", new Evidence(), args);
+                    AppDomain engineDomain = AppDomain.CreateDomain("TSScanEngine3");
+                    int resultFromTSScan3 = engineDomain.ExecuteAssembly(AssemblyDirectory + "\\engine\\3\\TSScanEngine.dll", new Evidence(), args);
                     TWLog.Instance.Debug("TSScan engine 3 completed with result: " + resultFromTSScan3, LogLevel.INFO, true);
-                    AppDomain.Unload(d_alpha);
+                    AppDomain.Unload(engineDomain);
                     Thread.Sleep(200);
                 }
                 catch (Exception tex)
@@ -835,7 +833,7 @@ namespace TwainConsoleDemo
         /// </summary>
         private static void _device_ImageAcquiringProgress(object sender, Vintasoft.Twain.ImageAcquiringProgressEventArgs e)
         {
-            if (int.Parse(e.Progress.ToString()) > progres)
+            if (e.Progress > progres)
             {
                 progres = progres + 5;
                 Functions.ScanningUpdate(e.Progress.ToString());

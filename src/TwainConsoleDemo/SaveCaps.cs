@@ -11,7 +11,7 @@ namespace TwainConsoleDemo
         ///Save caps in external file
         public static void SaveCapsInFile()
         {
-            IniFile ScannerSelectIni = new IniFile(Functions.profilelocation("") + "caps.ini");
+            IniFile CapsIni = new IniFile(Functions.profilelocation("") + "caps.ini");
 
             //Make a string with all Pagesizes from a scanner
             string pagesizestring = string.Empty;
@@ -31,7 +31,7 @@ namespace TwainConsoleDemo
             }
 
             //Save them to ini
-            ScannerSelectIni.IniWriteValue("CAPS", "ICAP_SUPPORTEDSIZES", pagesizestring);
+            CapsIni.IniWriteValue("CAPS", "ICAP_SUPPORTEDSIZES", pagesizestring);
         }
     }
 }
