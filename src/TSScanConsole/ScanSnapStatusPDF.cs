@@ -12,8 +12,7 @@ namespace TSScanConsole
         public void GenerateStatus()
         {
             IniFile scanStatusIni = new IniFile(TwainConsoleDemo.Functions.profilelocation("") + "ScanStatus.ini");
-            // The concatenation gives the name "image01.pdf".
-            string path = Path.Combine(TwainConsoleDemo.Functions.tempfile(""), "image0" + 1 + ".pdf"); 
+            string path = Path.Combine(TwainConsoleDemo.Functions.tempfile(""), "image01.pdf");
             if (this.scanSnapResultFile.Files.Count > 0)
             {
                 // File.Move throws if the target already exists, which happens if an earlier run's

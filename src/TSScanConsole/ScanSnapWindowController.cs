@@ -58,14 +58,14 @@ namespace TSScanConsole
                     possibleWindow = FindWindowEx(IntPtr.Zero, possibleWindow, "#32770", IntPtr.Zero);
                     // The two IDs start with different values, so a failed lookup on the first
                     // pass does not count as a match.
-                    uint lpdwProcessId1 = 1;
-                    uint lpdwProcessId2 = 0;
-                    GetWindowThreadProcessId(possibleWindow, out lpdwProcessId1);
-                    GetWindowThreadProcessId(MainWindowHwnd, out lpdwProcessId2);
-                    if (lpdwProcessId1 == lpdwProcessId2)
+                    uint dialogProcessId = 1;
+                    uint mainProcessId = 0;
+                    GetWindowThreadProcessId(possibleWindow, out dialogProcessId);
+                    GetWindowThreadProcessId(MainWindowHwnd, out mainProcessId);
+                    if (dialogProcessId == mainProcessId)
                     {
                         string windowTitle = GetWindowTitle(possibleWindow);
-                        TWLogging.TWLog.Instance.Debug("Found dialog: dialog PID: " + lpdwProcessId1 + ", mainProcessID: " + lpdwProcessId2 + ", handle: " + possibleWindow + ", window title: " + windowTitle, TWLogging.LogLevel.INFO, true);
+                        TWLogging.TWLog.Instance.Debug("Found dialog: dialog PID: " + dialogProcessId + ", mainProcessID: " + mainProcessId + ", handle: " + possibleWindow + ", window title: " + windowTitle, TWLogging.LogLevel.INFO, true);
                         // The first title is matched as a substring and the second must match
                         // exactly.
                         if (windowTitle.Contains("ScanSnap Manager - Message"))

@@ -25,8 +25,7 @@ namespace TSScanConsole
             ImageCodecInfo[] info = ImageCodecInfo.GetImageEncoders();
             for (int i = 0; i < info.Length; i++)
             {
-                string typename = type;
-                if(info[i].FormatDescription.Equals(typename))
+                if(info[i].FormatDescription.Equals(type))
                 return info[i];
             }
             return null;
@@ -102,7 +101,7 @@ namespace TSScanConsole
                 }
 
                 // The output name is fixed, so each run replaces the previous TIFF.
-                FlushFile(bitmapfirst, ms, Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData).ToString() + @"\TSScan\TSSnap.tiff");
+                FlushFile(bitmapfirst, ms, Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\TSScan\TSSnap.tiff");
             }
         }
     }

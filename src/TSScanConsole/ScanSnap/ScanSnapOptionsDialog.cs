@@ -18,9 +18,7 @@ namespace TSScanConsole.ScanSnap
     /// </summary>
     public class ScanSnapOptionsDialog : TwForm
     {
-        private TwainConsoleDemo.ScanOptions
-            ScanOptionsProp
-        { get; set; }
+        private TwainConsoleDemo.ScanOptions ScanOptionsProp { get; set; }
 
         /// <summary>
         /// The passed options object is modified in place when Scan is pressed. The caller should
@@ -156,7 +154,7 @@ namespace TSScanConsole.ScanSnap
         {
             // The file sits in the current user's application data folder under TSScan, so each
             // Windows user keeps separate settings.
-            return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData).ToString() + "\\" +
+            return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" +
                 "TSScan\\ScanSnapDlg.ini";
         }
 

@@ -7,16 +7,16 @@ namespace TSScanConsole.Settings
     {
         #region Constructors
 
-        private string logFilePath = "";
-        internal LogSettings(string logiIniFilePath)
+        private string logIniFilePath = "";
+        internal LogSettings(string logIniFilePath)
         {
-            this.logFilePath = logiIniFilePath;
+            this.logIniFilePath = logIniFilePath;
         }
         #endregion
         #region Method
         internal bool IsEnabled()
         {
-            Ini.IniFile ini = new Ini.IniFile(TwainConsoleDemo.Functions.installdir(this.logFilePath));
+            Ini.IniFile ini = new Ini.IniFile(TwainConsoleDemo.Functions.installdir(this.logIniFilePath));
             string strEnabled = ini.IniReadValue("Log", "Enabled");
             if (strEnabled != null)
             {
@@ -30,22 +30,22 @@ namespace TSScanConsole.Settings
 
         internal bool Exists()
         {
-            return File.Exists(TwainConsoleDemo.Functions.installdir(this.logFilePath));
+            return File.Exists(TwainConsoleDemo.Functions.installdir(this.logIniFilePath));
         }
 
-        internal void Save(bool enabled, bool addPathToRegisty)
+        internal void Save(bool enabled, bool addPathToRegistry)
         {
-            Ini.IniFile ini = new Ini.IniFile(TwainConsoleDemo.Functions.installdir(this.logFilePath));
+            Ini.IniFile ini = new Ini.IniFile(TwainConsoleDemo.Functions.installdir(this.logIniFilePath));
             // Writes "True" or "False", which IsEnabled reads back case-insensitively.
             ini.IniWriteValue("Log", "Enabled", enabled.ToString());
             //write log name to register
-            if (addPathToRegisty)
+            if (addPathToRegistry)
             {
-                this.AddPathToRegistry(TwainConsoleDemo.Functions.installdir(this.logFilePath));
+                this.AddPathToRegistry(TwainConsoleDemo.Functions.installdir(this.logIniFilePath));
             }
         }
 
-        private void AddPathToRegistry(string logFilePath)
+        private void AddPathToRegistry(string logIniFilePath)
         {
             // The key is opened writable so SetValue can succeed; when it is absent it is created
             // instead.
@@ -54,7 +54,7 @@ namespace TSScanConsole.Settings
                 keyTemp = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\QuaroRio\\TSScan");
             // Stores the resolved full settings path, not the raw constructor argument, and
             // overwrites any earlier value.
-            keyTemp.SetValue("Path", logFilePath);
+            keyTemp.SetValue("Path", logIniFilePath);
             keyTemp.Close();
         }
         #endregion
